@@ -29,7 +29,7 @@ public class CraftingWindow : MonoBehaviour
     [HideInInspector]
     public CoFCraftingButton currentCoFCButton;
 
-    public static CraftingButton current;
+    public static CoFCraftingButton current;
 
     void Start()
     {

@@ -111,7 +111,7 @@ public class VoxelCharacterController : MonoBehaviour
             Vector3 pos = new Vector3(Mathf.Floor(transform.position.x), Mathf.Floor(transform.position.y), Mathf.Floor(transform.position.z));
 
             Dictionary<string, float> noises = BlockGen.CreateNoiseByName(pos, noiseGen);
-            float height = BlockGen.HeigthByNoise(noises["Height"]);
+            int height = BlockGen.HeigthByNoise(noises["Height"]);
 
             string biome = BlockGen.BiomeToUse(pos, noiseGen, noises, height).GetType().Name;
 

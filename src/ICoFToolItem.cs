@@ -1,0 +1,6 @@
+public interface ICoFToolItem
+{
+    void LeftClick();
+    void MiddleClick();
+    void RightClick();
+}
