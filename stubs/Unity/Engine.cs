@@ -50,6 +50,16 @@ namespace UnityEngine
         /// </summary>
         public static void LoadScene(int buildIndex)
         {
+            Unload();
+            activeScene = buildIndex;
+            scenes[buildIndex]();
+        }
+
+        /// <summary>
+        /// Destroys every object of the current scene, as quitting does; OnDestroy runs.
+        /// </summary>
+        public static void Unload()
+        {
             sceneToLoad = -1;
             Task.WaitAll(IJobExtensions.running.ToArray());
             foreach (GameObject obj in objects.ToArray())
@@ -60,8 +70,6 @@ namespace UnityEngine
             coroutines.Clear();
             toDestroy.Clear();
             quit = false;
-            activeScene = buildIndex;
-            scenes[buildIndex]();
         }
 
         internal static void RequestScene(int buildIndex)
@@ -289,6 +297,11 @@ namespace UnityEngine
                 else if (state.steppedFrame != frameCount && time + 0.0001f >= state.resumeAt && !Step(state))
                     coroutines.Remove(state);
             }
+        }
+
+        internal static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return components.OfType<T>().Where(c => Live(c as Component)).ToArray();
         }
 
         internal static Camera MainCamera()

@@ -50,6 +50,14 @@ namespace UnityEngine
             Engine.Destroy(obj);
         }
 
+        /// <summary>
+        /// The live components of that type in the scene.
+        /// </summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Engine.FindObjectsOfType<T>();
+        }
+
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity);
