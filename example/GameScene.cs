@@ -387,6 +387,8 @@ public static class GameScene
         wolf.healthText = wolfPrefab.GetComponentsInChildren<TMP_Text>()[0];
         wolf.animator = wolfPrefab.AddComponent<Animator>();
         wolf.attackCollider = wolfPrefab.GetComponent<BoxCollider>();
+        // A wolf stops 1.5 from its target, so its bite reaches past that.
+        wolf.attackCollider.size = new Vector3(2.6f, 1.2f, 2.6f);
         wolf.VCC = wolfPrefab.GetComponent<VoxelCharacterController>();
 
         enemyTestPrefab = Enemy("Enemy", typeof(EnemyTest), 10, new Vector3(0.6f, 1.8f, 0.6f));

@@ -201,6 +201,18 @@ namespace UnityEngine
                     Send(behaviour, name, argument);
         }
 
+        internal static void Call(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
         internal static void Destroy(Object obj)
         {
             if (!ReferenceEquals(obj, null) && !toDestroy.Contains(obj))

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UI: the components keep their values and events; nothing is drawn.
-// The host calls the events (a click, the end of an edit) as the UI would.
+// The host calls the events (a click, the end of an edit) as the UI would; a listener's exception
+// is logged, as the engine logs any script exception.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -18,7 +19,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
-                call();
+                Engine.Call(() => call());
         }
     }
 
@@ -31,7 +32,7 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> call in listeners.ToArray())
-                call(arg0);
+                Engine.Call(() => call(arg0));
         }
     }
 }
