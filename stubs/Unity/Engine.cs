@@ -378,7 +378,10 @@ namespace UnityEngine
 
         static readonly object skip = new object();
 
-        static bool Serialized(FieldInfo field)
+        /// <summary>
+        /// The fields the engine serializes: Instantiate copies them and JsonUtility writes them.
+        /// </summary>
+        internal static bool Serialized(FieldInfo field)
         {
             Type type = field.FieldType;
             return !field.IsStatic && !field.IsInitOnly && !field.IsNotSerialized
