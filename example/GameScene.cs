@@ -45,6 +45,7 @@ public static class GameScene
         player.SetActive(false);
         player.transform.position = new Vector3(0, 16.67f, 0);
         CharacterController CC = player.AddComponent<CharacterController>();
+        CC.radius = 0.3f;
         VoxelCharacterController VCC = player.AddComponent<VoxelCharacterController>();
         Health health = player.AddComponent<Health>();
         Stamina stamina = player.AddComponent<Stamina>();
@@ -99,6 +100,7 @@ public static class GameScene
         VPC.sun = Make.Obj("Sun", null);
         VPC.torch = Make.Obj("Torch", player.transform);
         VPC.waterEffect = Make.Obj("Water Effect", hud);
+        VPC.waterEffect.SetActive(false);
         VPC.highlightBlockOBJ = BlockOutline("Highlight Block");
         VPC.placeBlockOBJ = BlockOutline("Place Block");
         VPC.displayDebuggerOBJ = Make.Obj("Debugger", hud);
@@ -160,13 +162,18 @@ public static class GameScene
         BGM.musicTracks = new List<AudioClip> { Make.Clip("Track 1", 30), Make.Clip("Track 2", 45), Make.Clip("Track 3", 60) };
         BGM.minMaxDelay = new Vector2(5, 15);
 
-        EnemySpawner spawner = Make.Add<EnemySpawner>("Enemies", null);
-        spawner.timeTestSpawn = 5;
-        spawner.maxTimeTestSpawn = 10;
-        spawner.minEnemies = 2;
-        spawner.distanceFromPlayer = 12;
-        spawner.enemyPrefab = wolfPrefab;
-        spawner.poisonEnemyPrefab = poisonSludgePrefab;
+        // Two spawners on one object, wolves and enemies: both parent to it and share its cap.
+        GameObject enemies = Make.Obj("Enemies", null);
+        foreach (GameObject prefab in new[] { wolfPrefab, enemyTestPrefab })
+        {
+            EnemySpawner spawner = enemies.AddComponent<EnemySpawner>();
+            spawner.timeTestSpawn = 5;
+            spawner.maxTimeTestSpawn = 10;
+            spawner.minEnemies = 2;
+            spawner.distanceFromPlayer = 12;
+            spawner.enemyPrefab = prefab;
+            spawner.poisonEnemyPrefab = poisonSludgePrefab;
+        }
     }
 
     static FurnaceItem Smeltable(string name, float smeltTime, string product)
@@ -410,6 +417,7 @@ public static class GameScene
     {
         GameObject obj = Engine.Prefab(Make.Obj(name, null));
         CharacterController CC = obj.AddComponent<CharacterController>();
+        CC.radius = size.x / 2;
         VoxelCharacterController VCC = obj.AddComponent<VoxelCharacterController>();
         obj.AddComponent<Health>();
         EnemyHealth(obj, health);

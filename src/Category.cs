@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A category button of the inventory: its click shows its content.
+/// A category button of the inventory: its click hides the other categories' contents beside it
+/// and shows its own.
 /// </summary>
 public class Category : MonoBehaviour
 {
@@ -11,6 +12,9 @@ public class Category : MonoBehaviour
 
     public void Clicked()
     {
+        foreach (Transform sibling in transform.parent)
+            if (sibling.TryGetComponent(out Category other))
+                other.content.SetActive(false);
         content.SetActive(true);
         Selected?.Invoke();
     }

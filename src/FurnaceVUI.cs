@@ -46,8 +46,7 @@ public class FurnaceVUI : MonoBehaviour, IVoxelPlayerUI
             Show(smelt, FD.smeltItem);
             Show(fuel, FD.fuelItem);
             Show(prod, FD.prodItem);
-            if (FD.smeltItem.name != null && FC.furnaceItemByName.ContainsKey(FD.smeltItem.name))
-                smeltingProgress.maxValue = FC.furnaceItemByName[FD.smeltItem.name].smeltTime;
+            SmeltTime(FD.smeltItem);
             if (FD.fuelItem.name != null && FC.furnaceItemByName.ContainsKey(FD.fuelItem.name))
                 fuelLeft.maxValue = FC.furnaceItemByName[FD.fuelItem.name].fuelTime;
         }
@@ -72,11 +71,24 @@ public class FurnaceVUI : MonoBehaviour, IVoxelPlayerUI
             return;
         ItemNameAndQuantity item = smelt.transform.parent.GetChild(childIndex).GetComponent<FurnaceItemSlot>().toModify;
         if (childIndex == 0)
+        {
             furnaceData.smeltItem = item;
+            SmeltTime(item);
+        }
         else if (childIndex == 1)
             furnaceData.fuelItem = item;
         else
             furnaceData.prodItem = item;
+    }
+
+    /// <summary>
+    /// The smelting bar runs to the ore's smelt time.
+    /// </summary>
+    void SmeltTime(ItemNameAndQuantity item)
+    {
+        FurnaceController FC = FurnaceController.current;
+        if (item.name != null && FC.furnaceItemByName.ContainsKey(item.name))
+            smeltingProgress.maxValue = FC.furnaceItemByName[item.name].smeltTime;
     }
 
     /// <summary>

@@ -744,6 +744,7 @@ public class VoxelPlayerController : MonoBehaviour
 
         displayBlockDebuggerOBJ.SetActive(true);
         displayBlockDebuggerOBJ.transform.GetChild(0).GetComponent<TMP_Text>().text = "Block: " + highlightBlock.name;
+        displayBlockDebuggerOBJ.transform.GetChild(1).GetComponent<TMP_Text>().text = "Biome: " + str;
         displayBlockDebuggerOBJ.transform.GetChild(2).GetComponent<TMP_Text>().text = "Chunk Index: " + highlightIndex;
         displayBlockDebuggerOBJ.transform.GetChild(3).GetComponent<TMP_Text>().text = "Top: " + heightToPutGrass;
         displayBlockDebuggerOBJ.transform.GetChild(4).GetComponent<TMP_Text>().text = "Pos: " + blockPos;

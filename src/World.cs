@@ -185,7 +185,8 @@ public class World : MonoBehaviour
             chunkPool.Add(chunk);
         }
 
-        for (int i = 0; i < chunksRenderPerFrame && chunksNeeded.TryDequeue(out Vector3 pos); i++)
+        // At most chunksRenderPerFrame chunk jobs run at once.
+        while (chunkJobInfo.Count < chunksRenderPerFrame && chunksNeeded.TryDequeue(out Vector3 pos))
         {
             if (!chunkByPos.TryGetValue(pos, out Chunk chunk))
                 continue;

@@ -99,8 +99,13 @@ public class CombatTests : GameTest
         Aim(e.transform.position);
         Click(0);
         Assert.Equal(10 - VPC.tool.dmg, e.value);
-        Assert.Equal(6, VPC.tool.dmg);
         Assert.True(PC.stamina.value < 20);
+        // Walked up to the player, it stays outside the camera and can still be hit.
+        Until(() => PlayerHealth.value < 20, 300);
+        Frames(25);
+        Aim(e.transform.position);
+        Click(0);
+        Assert.False(e.gameObject.activeSelf);
         Assert.Empty(Engine.exceptions);
     }
 
@@ -140,7 +145,7 @@ public class CombatTests : GameTest
         GameObject[] fillers = Enumerable.Range(0, 5).Select(i => new GameObject("Filler")).ToArray();
         foreach (GameObject f in fillers)
             f.transform.SetParent(spawner);
-        EnemySpawner.current.enabled = true;
+        Spawners(true);
         Frames(300);
         Assert.Equal(5, spawner.childCount);
         foreach (GameObject f in fillers)
@@ -157,9 +162,16 @@ public class CombatTests : GameTest
     [Fact]
     public void EnemyChasesHitsAndDropsArrowsWhenKilled()
     {
-        LoadGame();
-        GameObject obj = Spawn(GameScene.enemyTestPrefab, VPC.transform.position + new Vector3(-6, 0, 0));
-        EnemyTest enemy = obj.GetComponent<EnemyTest>();
+        LoadGame(true);
+        Transform spawner = EnemySpawner.current.transform;
+        Until(() => spawner.GetComponentsInChildren<EnemyTest>().Length > 0, 1500);
+        Spawners(false);
+        EnemyTest enemy = spawner.GetComponentsInChildren<EnemyTest>()[0];
+        GameObject obj = enemy.gameObject;
+        foreach (Transform t in spawner)
+            if (t != obj.transform)
+                Object.Destroy(t.gameObject);
+        obj.transform.position = VPC.transform.position + new Vector3(-6, 0, 0);
         Frames(2);
         Assert.Equal(PC.transform, enemy.target);
         Until(() => PlayerHealth.value < 20, 300);

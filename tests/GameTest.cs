@@ -35,15 +35,24 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Loads the game scene and runs frames until the loading screen is gone; the enemy spawner
-    /// is switched off unless asked for.
+    /// Loads the game scene and runs frames until the loading screen is gone; the enemy spawners
+    /// are switched off unless asked for.
     /// </summary>
     protected void LoadGame(bool enemies = false)
     {
         Engine.LoadScene(1);
         Frames(1);
-        EnemySpawner.current.enabled = enemies;
+        Spawners(enemies);
         Until(() => !VoxelPlayerController.current.paused && VoxelPlayerController.current.VCC.isGrounded);
+    }
+
+    /// <summary>
+    /// Switches the spawners (wolves and enemies, on one object) on or off.
+    /// </summary>
+    protected static void Spawners(bool enabled)
+    {
+        foreach (EnemySpawner spawner in EnemySpawner.current.GetComponentsInChildren<EnemySpawner>())
+            spawner.enabled = enabled;
     }
 
     protected static void Frames(int count)

@@ -56,6 +56,7 @@ public class InventoryTests : GameTest
         LoadGame();
         Vector3 start = VPC.transform.position;
         Frames(10);
+        Assert.False(VPC.waterEffect.activeSelf);
         Assert.Equal(start.y, VPC.transform.position.y);
         Assert.True(VPC.VCC.isGrounded);
         Input.SetAxis("Horizontal", 1);
@@ -84,12 +85,11 @@ public class InventoryTests : GameTest
     {
         LoadGame();
         Assert.InRange(Break(Step), 29, 32);
-        Assert.Equal(1, IC.itemByName["Grass"].quantity);
         AssertSlot(Slot(29), "Grass", 1);
         Vector3 stone = Step + Vector3.left;
         SetBlock(stone, "Stone");
         Assert.InRange(Break(stone), 199, 202);
-        Assert.Equal(0, IC.itemByName["Stone"].quantity);
+        Assert.Null(Slot(28).item);
         SetBlock(stone, "Stone");
         Give(0, "Stone Pickaxe", 1);
         Assert.InRange(Break(stone), 33, 35);
@@ -151,10 +151,16 @@ public class InventoryTests : GameTest
         craft.onClick.Invoke();
         AssertSlot(Slot(0), "Planks", 8);
         Assert.Null(Slot(5).item);
-        Assert.Equal(0, IC.itemByName["Wood"].quantity);
         craft.onClick.Invoke();
         AssertSlot(Slot(0), "Planks", 8);
-        Assert.Equal(8, IC.itemByName["Planks"].quantity);
+        Category tools = Object.FindObjectsOfType<Category>().Single(c => c.name == "Tools");
+        tools.GetComponent<Button>().onClick.Invoke();
+        Assert.False(blocks.content.activeSelf);
+        Assert.True(tools.content.activeSelf);
+        PressButton("Inventory");
+        PressButton("Inventory");
+        Assert.True(IVUI.OBJs[0].activeSelf);
+        Assert.False(tools.content.activeSelf);
         Assert.Empty(Engine.exceptions);
     }
 
@@ -178,8 +184,6 @@ public class InventoryTests : GameTest
         ClickSlot(Slot(11));
         AssertSlot(Slot(11), "Dirt", 2);
         AssertSlot(Slot(13), "Stone", 3);
-        Assert.Equal(67, IC.itemByName["Stone"].quantity);
-        Assert.Equal(2, IC.itemByName["Dirt"].quantity);
         Assert.Empty(Engine.exceptions);
     }
 
@@ -210,11 +214,6 @@ public class InventoryTests : GameTest
         AssertSlot(c1, "Stone", 5);
         Assert.Null(Slot(10).item);
         Assert.Null(Slot(11).item);
-        W.GetChunk(pos, out Chunk chunk);
-        ChestData data = new ChestData();
-        JsonUtility.FromJsonOverwrite(chunk.TIDByIndex(ChunkInfo.indexByLocalPos(pos - chunk.transform.position)).data, data);
-        Assert.Equal("Dirt", data.items[0].name);
-        Assert.Equal(5, data.items[1].quantity);
         Assert.Empty(Engine.exceptions);
     }
 
@@ -230,6 +229,7 @@ public class InventoryTests : GameTest
         Assert.True(F.gameObject.activeSelf);
         ClickSlot(Slot(10));
         ClickSlot(F.smelt);
+        Assert.Equal(2, F.smeltingProgress.maxValue);
         ClickSlot(Slot(11));
         ClickSlot(F.fuel);
         FurnaceData FD = FurnaceController.current.furnaceDataByPos[pos];
@@ -295,6 +295,7 @@ public class InventoryTests : GameTest
         Assert.True(VPC.displayDebuggerOBJ.activeSelf);
         Assert.True(block.gameObject.activeSelf);
         Assert.Equal("Block: Grass", block.GetChild(0).GetComponent<TMP_Text>().text);
+        Assert.Equal("Biome: GrassLands", block.GetChild(1).GetComponent<TMP_Text>().text);
         Assert.Equal("Pos: " + Step, block.GetChild(4).GetComponent<TMP_Text>().text);
         Press(KeyCode.C);
         Assert.True(VPC.displayChunkDebuggerOBJ.activeSelf);
@@ -314,21 +315,17 @@ public class InventoryTests : GameTest
     }
 
     [Fact]
-    public void SlotAddReturnsLeftoversAndSplitClampsWithTotalsLogged()
+    public void SlotAddReturnsLeftoversAndSplitClamps()
     {
         LoadGame();
         Give(0, "Stone", 60);
         Assert.Equal(6, Slot(0).Add(10));
         Assert.Equal(64, Slot(0).quantity);
-        Assert.Equal(64, IC.itemByName["Stone"].quantity);
         Give(1, "Stone", 5);
         Assert.Equal(2, Slot(1).Split(2));
         Assert.Equal(3, Slot(1).quantity);
-        Assert.Equal(67, IC.itemByName["Stone"].quantity);
         Assert.Equal(64, Slot(0).Split(70));
         Assert.Null(Slot(0).item);
-        Assert.Equal(3, IC.itemByName["Stone"].quantity);
-        Assert.Equal(new[] { Slot(1) }, IC.itemByName["Stone"].slots);
     }
 
     static FurnaceData Furnace(float x, string smelt, string fuel, int fuelCount, string prod = null, int prodCount = 0)

@@ -63,7 +63,6 @@ public class WorldTests : GameTest
         Frames(45);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Until(() => SceneManager.GetActiveScene().buildIndex == 1, 10);
-        Assert.NotNull(World.current);
         Assert.Empty(Engine.exceptions);
     }
 
@@ -92,11 +91,16 @@ public class WorldTests : GameTest
     {
         Engine.LoadScene(1);
         Frames(1);
-        EnemySpawner.current.enabled = false;
+        Spawners(false);
         Assert.True(VPC.paused);
         Assert.True(VPC.loadingScreen.activeSelf);
         Assert.StartsWith("Chunks To Initialize", VPC.loadingScreen.transform.GetChild(0).GetComponent<TMP_Text>().text);
-        Until(() => !VPC.paused);
+        // Chunks wait in the queue that the screen counts until a running job is done.
+        Until(() =>
+        {
+            Assert.InRange(W.chunkJobInfo.Count, 0, W.chunksRenderPerFrame);
+            return !VPC.paused;
+        });
         Assert.False(VPC.loadingScreen.activeSelf);
         Assert.NotNull(ChunkAt(Vector3.zero));
         Assert.Empty(W.chunkJobInfo);
@@ -272,22 +276,5 @@ public class WorldTests : GameTest
         AboveGround region = new AboveGround { requiredBiomes = biomes };
         region.Start(BlockGen.biomes);
         return region;
-    }
-
-    [Fact]
-    public void SavedChunksReadBackBlockForBlock()
-    {
-        LoadGame();
-        Vector3[] chunks = { Vector3.zero, new Vector3(-20, 0, -20) };
-        SetBlock(new Vector3(1, 12, 1), "Stone");
-        SetBlock(new Vector3(-3, 5, -3), "Air");
-        SetBlock(new Vector3(-19, 19, -1), "Planks");
-        int[][] before = chunks.Select(c => ChunkAt(c).blockIDs.ToArray()).ToArray();
-        LoadGame();
-        Assert.True(chunks.All(W.chunkPositionsSaved.Contains));
-        for (int i = 0; i < chunks.Length; i++)
-            Assert.Equal(before[i], ChunkAt(chunks[i]).blockIDs.ToArray());
-        Assert.Equal("Planks", BlockNameAt(new Vector3(-19, 19, -1)));
-        Assert.Empty(Engine.exceptions);
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: a part of a GameObject, and Behaviour, a part that can be disabled.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -18,11 +16,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public bool TryGetComponent<T>(out T component)

@@ -86,15 +86,6 @@ namespace UnityEngine
             return obj;
         }
 
-        /// <summary>
-        /// Runs frames until the count is reached or the game quits.
-        /// </summary>
-        public static void Run(int frames)
-        {
-            for (int i = 0; i < frames && !quit; i++)
-                Frame();
-        }
-
         public static void Frame()
         {
             Input.BeginFrame();

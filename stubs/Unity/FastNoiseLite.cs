@@ -3,27 +3,21 @@
 // and does not reproduce its output.
 
 using System;
-using System.Runtime.CompilerServices;
 
 /// <summary>
-/// Seeded gradient noise in [-1, 1]. Coordinates are multiplied by 0.01 before sampling, so
-/// features are about 100 units wide. The class holds only its seed and has no mutable state,
-/// so one instance may be shared between threads and construction costs nothing.
+/// Seeded gradient noise in [-1, 1], with features about 100 units wide. It holds only its seed,
+/// so one instance may be shared between threads.
 /// </summary>
 public class FastNoiseLite
 {
     // Base frequency: lattice cells are 100 units wide.
     private const float Frequency = 0.01f;
 
-    // Output scaling. The raw interpolated value peaks at about 1/sqrt(2) in 2D and 1 in 3D, and
-    // the 3D extreme is very rare (measured over 160M random samples: 99.99% of 2D values have
-    // |raw| <= 0.65 and 99.99% of 3D values |raw| <= 0.86). The 2D factor maps the 2D maximum to
-    // exactly 1; the 3D factor is a little above 1 so large 3D samples also come close to +-1,
-    // and the rare overshoot is clamped.
+    // Output scaling towards [-1, 1]; what goes past it is clamped.
     private const float Scale2D = 1.41421356f;
     private const float Scale3D = 1.05f;
 
-    // Odd multipliers that spread the seed and lattice coordinates over the 32-bit hash input.
+    // Hash multipliers for the seed and the lattice coordinates.
     private const uint SeedMul = 0x9E3779B1u;
     private const uint XMul = 0x85EBCA77u;
     private const uint YMul = 0xC2B2AE3Du;
@@ -134,34 +128,31 @@ public class FastNoiseLite
     }
 
     // Floor that stays correct for negative whole numbers.
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static int FastFloor(float f)
     {
         int i = (int)f;
         return f < i ? i - 1 : i;
     }
 
-    // Quintic smoothstep: zero first and second derivatives at 0 and 1, so cells join smoothly.
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    // Smoothstep that joins the cells smoothly.
     private static float Fade(float t)
     {
         return t * t * t * (t * (t * 6f - 15f) + 10f);
     }
 
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    // Linear interpolation from a to b.
     private static float Lerp(float a, float b, float t)
     {
         return a + (b - a) * t;
     }
 
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    // Clamps to [-1, 1].
     private static float Clamp(float f)
     {
         return f < -1f ? -1f : (f > 1f ? 1f : f);
     }
 
-    // Avalanche step so neighbouring lattice points get unrelated hash values.
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    // Hash of a lattice point.
     private static uint Mix(uint h)
     {
         unchecked
@@ -175,10 +166,7 @@ public class FastNoiseLite
         }
     }
 
-    // Dot product of the offset with one of 8 unit gradients (axes and diagonals). Looked up
-    // from a table rather than switched on, because the gradient index is unpredictable and
-    // branch mispredictions would dominate the cost.
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
+    // Dot product of the offset with one of the 8 2D gradients.
     private static float Grad2(uint h, float dx, float dy)
     {
         int i = (int)(h >> 29) * 2;
@@ -187,7 +175,6 @@ public class FastNoiseLite
     }
 
     // Dot product of the offset with one of the 12 cube-edge gradients.
-    [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private static float Grad3(uint h, float dx, float dy, float dz)
     {
         int i = (int)(h % 12u) * 3;
@@ -195,7 +182,7 @@ public class FastNoiseLite
         return dx * g[i] + dy * g[i + 1] + dz * g[i + 2];
     }
 
-    // (x, y) pairs. Stored as constant data in the assembly; nothing is allocated.
+    // The 2D gradients as (x, y) pairs: the axes and the diagonals.
     private static ReadOnlySpan<float> Gradients2D => new float[]
     {
         1f, 0f,

@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -66,14 +62,6 @@ namespace UnityEngine
                 if (component is T found && !component.destroyed)
                     return found;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component component in components)
-                if (type.IsInstanceOfType(component) && !component.destroyed)
-                    return component;
-            return null;
         }
 
         public bool TryGetComponent<T>(out T component)

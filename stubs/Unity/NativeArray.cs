@@ -27,25 +27,17 @@ namespace Unity.Collections
 
         public NativeArray(int length, Allocator allocator)
         {
-            if (length < 0)
-            {
-                throw new ArgumentOutOfRangeException(nameof(length), "Length must be >= 0.");
-            }
             array = new T[length];
         }
 
         public NativeArray(T[] array, Allocator allocator)
         {
-            if (array == null)
-            {
-                throw new ArgumentNullException(nameof(array));
-            }
             this.array = (T[])array.Clone();
         }
 
         public NativeArray(NativeArray<T> array, Allocator allocator)
         {
-            this.array = array.array == null ? new T[0] : (T[])array.array.Clone();
+            this.array = (T[])array.array.Clone();
         }
 
         public T this[int index]

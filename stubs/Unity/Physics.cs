@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: a plain physics step, no physics engine. Rigidbodies move by their
 // velocity and gravity; overlapping box colliders (one a trigger) get trigger messages; rays hit
-// axis-aligned boxes. Collisions with the voxel world are the game's own code.
+// axis-aligned boxes; character controllers do not pass through each other. Collisions with the
+// voxel world are the game's own code.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -51,13 +52,27 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Moves its transform; it takes no part in the stand-in's collisions.
+    /// Moves its transform, but not into another character controller: the horizontal part of a
+    /// motion that would make two overlap is dropped, each a box of half width radius, 2 high.
     /// </summary>
     public class CharacterController : Collider
     {
+        public float radius = 0.5f;
+
         public void Move(Vector3 motion)
         {
+            Vector3 to = transform.position + motion;
+            if (Engine.components.OfType<CharacterController>().Any(other => other != this && other.enabled && Engine.Live(other)
+                && Overlaps(other, to) && !Overlaps(other, transform.position)))
+                motion = new Vector3(0, motion.y, 0);
             transform.position += motion;
+        }
+
+        bool Overlaps(CharacterController other, Vector3 pos)
+        {
+            Vector3 d = other.transform.position - pos;
+            float reach = radius + other.radius;
+            return Mathf.Abs(d.x) < reach && Mathf.Abs(d.z) < reach && Mathf.Abs(d.y) < 2;
         }
     }
 
@@ -71,7 +86,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -105,7 +119,6 @@ namespace UnityEngine
                 {
                     best = near;
                     hitInfo.collider = box;
-                    hitInfo.distance = near;
                     hitInfo.point = origin + dir * near;
                 }
             }

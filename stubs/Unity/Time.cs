@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public static float deltaTime => 0.02f;
         public static float fixedDeltaTime => 0.02f;
-        public static float time => Engine.time;
     }
 }
