@@ -162,8 +162,10 @@ public class CombatTests : GameTest
     [Fact]
     public void EnemyChasesHitsAndDropsArrowsWhenKilled()
     {
-        LoadGame(true);
+        LoadGame();
         Transform spawner = EnemySpawner.current.transform;
+        // Only the EnemyTest spawner runs, so no wolf can bite before the test's enemy does.
+        spawner.GetComponentsInChildren<EnemySpawner>().Single(s => s.enemyPrefab == GameScene.enemyTestPrefab).enabled = true;
         Until(() => spawner.GetComponentsInChildren<EnemyTest>().Length > 0, 1500);
         Spawners(false);
         EnemyTest enemy = spawner.GetComponentsInChildren<EnemyTest>()[0];

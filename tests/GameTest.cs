@@ -36,13 +36,13 @@ public abstract class GameTest : IDisposable
 
     /// <summary>
     /// Loads the game scene and runs frames until the loading screen is gone; the enemy spawners
-    /// are switched off unless asked for.
+    /// are switched off.
     /// </summary>
-    protected void LoadGame(bool enemies = false)
+    protected void LoadGame()
     {
         Engine.LoadScene(1);
         Frames(1);
-        Spawners(enemies);
+        Spawners(false);
         Until(() => !VoxelPlayerController.current.paused && VoxelPlayerController.current.VCC.isGrounded);
     }
 
