@@ -110,7 +110,7 @@ public static class GameScene
         VPC.displayChunkDebuggerOBJ = BlockOutline("Chunk Debugger");
 
         PC.stamina = stamina;
-        PC.sprintDMG = 0.2f;
+        PC.sprintDMG = 10;
         PC.attackSTMDMG = 2;
         PC.staminaOutSpeed = 1.5f;
         PC.minMaxFallDMG = new Vector2(12, 30);

@@ -302,6 +302,11 @@ public struct InitializeChunkJob : IJob
 
                         World.current.chunksNeeded.Enqueue(cPos);
                     }
+                    else
+                    {// Another job added it first: the pooled chunk goes back, the placement goes to that one
+                        World.current.chunkPool.Add(chunk);
+                        World.current.chunkByPos[cPos].blocksWhileRendering.Add(data);
+                    }
                 }
             }
 
@@ -351,7 +356,9 @@ public struct InitializeChunkJob : IJob
     //finishing the main thread
     public void Complete(Chunk chunk)
     {
-        // Copies blocks before Dispose frees the job's buffers.
+        // Copies blocks before Dispose frees the job's buffers; a reused chunk's array is freed first.
+        if (chunk.blockIDs.IsCreated)
+            chunk.blockIDs.Dispose();
         chunk.blockIDs = new NativeArray<int>(blocks, Allocator.Persistent);
 
         chunk.rendered = true;

@@ -60,8 +60,9 @@ public class CoFCraftingButton : MonoBehaviour
                 {
                     foreach (ItemNameAndQuantity item in product)
                     {
-                        // A slot matching several products can be added more than once.
-                        if (itemSlot.GetComponent<ItemSlot>().item.name == IC.itemByName[item.name].item.name && itemSlot.GetComponent<ItemSlot>().quantity + item.quantity <= IC.itemByName[item.name].item.maxStack)
+                        // A product takes at most one matching stack; a slot matching several products can
+                        // be added more than once.
+                        if (itemSlot.GetComponent<ItemSlot>().item.name == IC.itemByName[item.name].item.name && itemSlot.GetComponent<ItemSlot>().quantity + item.quantity <= IC.itemByName[item.name].item.maxStack && !productSlots.Exists(slot => slot.item != null && slot.item.name == item.name))
                         {
                             productSlots.Add(itemSlot.GetComponent<ItemSlot>());
                         }
@@ -89,16 +90,17 @@ public class CoFCraftingButton : MonoBehaviour
                 }
             }
         }
-        // add reward
-        for (int i = productSlots.Count - 1; i >= 0; i--)
+        // add reward: each product goes to its own stack, else to an empty slot
+        foreach (ItemNameAndQuantity item in product)
         {
-            if (productSlots[i].item == null)
+            ItemSlot itemSlot = productSlots.Find(slot => slot.item != null && slot.item.name == item.name) ?? productSlots.Find(slot => slot.item == null);
+            if (itemSlot.item == null)
             {
-                productSlots[i].Fill(IC.itemByName[product[i].name].item, product[i].quantity);
+                itemSlot.Fill(IC.itemByName[item.name].item, item.quantity);
             }
-            else if (productSlots[i].item.name == product[i].name)
+            else
             {
-                productSlots[i].Add(product[i].quantity);
+                itemSlot.Add(item.quantity);
             }
         }
     }

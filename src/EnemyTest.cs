@@ -84,8 +84,8 @@ public class EnemyTest : MonoBehaviour
                 }
                 End:;
             }
-            // The enemy is deactivated rather than destroyed.
-            gameObject.SetActive(false);
+            // The enemy is destroyed, so it no longer counts toward the spawner's cap.
+            Destroy(gameObject);
         };
 
         // From here on ATKSpeed is the cooldown counter and maxATKSpeed is its reset value.

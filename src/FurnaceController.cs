@@ -74,7 +74,7 @@ public class FurnaceController : MonoBehaviour
             return false; //different product already in
 
         // Output is capped at the product item's max stack size.
-        if (FD.prodItem.quantity >= InventoryController.current.itemByName[furnaceItemByName[FD.smeltItem.name].name].item.maxStack)
+        if (FD.prodItem.quantity >= InventoryController.current.itemByName[furnaceItemByName[FD.smeltItem.name].itemProduced].item.maxStack)
             return false; //max furnace stack
 
         return true;

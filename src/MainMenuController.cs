@@ -112,7 +112,8 @@ public class MainMenuController : MonoBehaviour
         float vol = PD.musicVolume;
         int seed = PD.seed;
 
-        new DirectoryInfo(savesPath).Delete(true);
+        if (Directory.Exists(savesPath))
+            new DirectoryInfo(savesPath).Delete(true);
         PlayerPrefs.DeleteAll();
         PD = new COFPlayerData();
 

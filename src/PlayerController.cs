@@ -249,10 +249,10 @@ public class PlayerController : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetButton("Sprint") && stamina.recoveryTime <= 0)
+            if (Input.GetButton("Sprint") && stamina.recoveryTime <= 0 && (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0))
             {
-                // Charged every frame the button is held, so the cost depends on frame rate.
-                stamina.StaminaChange(-sprintDMG);
+                // sprintDMG is charged per second while moving.
+                stamina.StaminaChange(-sprintDMG * Time.deltaTime);
             }
 
             if (VPC.inventory.HotbarSelectedSlot.item != null && toolByName.ContainsKey(VPC.inventory.HotbarSelectedSlot.item.name))

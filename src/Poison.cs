@@ -18,7 +18,7 @@ public class Poison : IStatusEffect
             {
                 HasProcced = true;
             }
-            Changed?.Invoke(value);
+            Changed?.Invoke(this.value);
         }
     }
     public System.Action<float> Changed { get; set; }

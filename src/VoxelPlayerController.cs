@@ -309,6 +309,7 @@ public class VoxelPlayerController : MonoBehaviour
             if (I == null || World.current.blockByName.ContainsKey(I.name))
             {
                 paused = !paused;
+                VCC.velocity = paused? new VoxelCharacterController.Velocity(() => { return Vector3.zero; }) : UnpausedVelocity;
 
                 string[] toToggle = UIByName[highlightBlock.name].Toggle(paused);
                 foreach(string S in toToggle)

@@ -175,7 +175,7 @@ public class Wolf : MonoBehaviour
         {
             return Vector3.zero;
         }
-        Vector3 direction = (Vector3.Normalize(destination - transform.position)) * speed * Time.deltaTime;
+        Vector3 direction = (Vector3.Normalize(destination - transform.position)) * currentSpeed * Time.deltaTime;
         Vector3 realDirection = VCC.MoveCheck(direction);
         float S = 0.2f;
         // When the move is cut short and the check fails, the vertical part is replaced by S so

@@ -26,7 +26,8 @@ public class Chunk
     public void Reset()
     {
         rendered = false;
-        // Allocates a new persistent array without disposing the one held before.
+        // The array held before is disposed before a new persistent one is allocated.
+        blockIDs.Dispose();
         blockIDs = new NativeArray<int>(ChunkInfo.ChunkSize, Allocator.Persistent);
         TIDs.Clear();
         blocksWhileRendering.Clear();
@@ -142,10 +143,10 @@ public class Chunk
     {
         Mesh mesh = transform.GetComponent<MeshFilter>().mesh;
         blockIDs[index] = 0;
-        NativeArray<Vector3> norms = new NativeArray<Vector3>(mesh.normals, Allocator.TempJob);
-        NativeArray<Vector3> verts = new NativeArray<Vector3>(mesh.vertices, Allocator.TempJob);
-        NativeArray<Vector2> uvs = new NativeArray<Vector2>(mesh.uv, Allocator.TempJob);
-        NativeArray<int> tris = new NativeArray<int>(mesh.triangles, Allocator.TempJob);
+        NativeArray<Vector3> norms = new NativeArray<Vector3>(mesh.normals, Allocator.Temp);
+        NativeArray<Vector3> verts = new NativeArray<Vector3>(mesh.vertices, Allocator.Temp);
+        NativeArray<Vector2> uvs = new NativeArray<Vector2>(mesh.uv, Allocator.Temp);
+        NativeArray<int> tris = new NativeArray<int>(mesh.triangles, Allocator.Temp);
         for (int currentSide = 0; currentSide < 6; currentSide++)
         {
             for (int currentTri = 0; currentTri < 6; currentTri++)
@@ -169,10 +170,10 @@ public class Chunk
                 if (otherChunk != this)
                 {
                     Mesh otherMesh = otherChunk.transform.GetComponent<MeshFilter>().mesh;
-                    NativeArray<Vector3> otherNorms = new NativeArray<Vector3>(otherMesh.normals, Allocator.TempJob);
-                    NativeArray<Vector3> otherVerts = new NativeArray<Vector3>(otherMesh.vertices, Allocator.TempJob);
-                    NativeArray<Vector2> otherUvs = new NativeArray<Vector2>(otherMesh.uv, Allocator.TempJob);
-                    NativeArray<int> otherTris = new NativeArray<int>(otherMesh.triangles, Allocator.TempJob);
+                    NativeArray<Vector3> otherNorms = new NativeArray<Vector3>(otherMesh.normals, Allocator.Temp);
+                    NativeArray<Vector3> otherVerts = new NativeArray<Vector3>(otherMesh.vertices, Allocator.Temp);
+                    NativeArray<Vector2> otherUvs = new NativeArray<Vector2>(otherMesh.uv, Allocator.Temp);
+                    NativeArray<int> otherTris = new NativeArray<int>(otherMesh.triangles, Allocator.Temp);
 
                     ChunkInfo.MeshBlockData(ind, otherChunk.blockIDs, ref otherNorms, ref otherVerts, ref otherUvs, ref otherTris, otherChunk.transform.position);
 

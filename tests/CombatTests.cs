@@ -53,8 +53,11 @@ public class CombatTests : GameTest
     {
         LoadGame();
         Stamina s = PC.stamina;
-        Input.SetAxis("Horizontal", -1);
+        // Standing still costs nothing.
         Input.SetButton("Sprint", true);
+        Frames(50);
+        Assert.Equal(20, s.value);
+        Input.SetAxis("Horizontal", -1);
         Until(() => s.recoveryTime > 0, 200);
         Assert.Equal(0, s.value);
         Assert.Equal(PC.staminaOutSpeed, VPC.walkSpeed);
@@ -105,7 +108,7 @@ public class CombatTests : GameTest
         Frames(25);
         Aim(e.transform.position);
         Click(0);
-        Assert.False(e.gameObject.activeSelf);
+        Assert.True(e == null);
         Assert.Empty(Engine.exceptions);
     }
 
@@ -183,7 +186,10 @@ public class CombatTests : GameTest
         int drop = UnityEngine.Random.Range(0, 4);
         UnityEngine.Random.InitState(3);
         obj.GetComponent<Health>().Change(new HitInfo(100, "Player"));
-        Assert.False(obj.activeSelf);
+        Frames(1);
+        // Gone, so it no longer counts toward the spawner's cap.
+        Assert.True(obj == null);
+        Assert.Equal(0, spawner.childCount);
         Assert.InRange(drop, 1, 3);
         Assert.Equal(drop, Arrows());
         Assert.Empty(Engine.exceptions);
@@ -270,6 +276,8 @@ public class CombatTests : GameTest
         LoadGame();
         Health h = PlayerHealth;
         Poison p = (Poison)h.effectByName["Poison"];
+        float shown = -1;
+        p.Changed += value => shown = value;
         p.Change(h, 5);
         Frames(50);
         Assert.Equal(4.7, p.Value, 3);
@@ -277,11 +285,13 @@ public class CombatTests : GameTest
         Assert.Equal(20, h.value);
         p.Change(h, 100);
         Assert.Equal(10, p.Value);
+        Assert.Equal(10, shown);
         Assert.True(p.HasProcced);
         Frames(50);
         Assert.Equal(9.85, p.Value, 3);
         Assert.Equal(20 - 0.075, h.value, 3);
         p.Change(h, -100);
+        Assert.Equal(0, shown);
         Assert.False(p.HasProcced);
         Assert.False(PC.statusEffectsParent.GetChild(0).gameObject.activeSelf);
         Assert.Empty(Engine.exceptions);

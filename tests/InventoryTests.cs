@@ -153,6 +153,14 @@ public class InventoryTests : GameTest
         Assert.Null(Slot(5).item);
         craft.onClick.Invoke();
         AssertSlot(Slot(0), "Planks", 8);
+        // Two products: the second one's stack comes before the first empty slot.
+        CoFCraftingButton recipe = blocks.content.transform.GetChild(0).GetComponent<CoFCraftingButton>();
+        recipe.product.Insert(0, new ItemNameAndQuantity("Stone", 1));
+        Give(5, "Wood", 1);
+        window.quanToCraft.text = "1";
+        craft.onClick.Invoke();
+        AssertSlot(Slot(0), "Planks", 12);
+        AssertSlot(Slot(1), "Stone", 1);
         Category tools = Object.FindObjectsOfType<Category>().Single(c => c.name == "Tools");
         tools.GetComponent<Button>().onClick.Invoke();
         Assert.False(blocks.content.activeSelf);
@@ -260,6 +268,12 @@ public class InventoryTests : GameTest
         GameObject transporterView = VPC.UIOBJs[4].transform.GetChild(0).gameObject;
         Open(table);
         Assert.True(tableView.activeSelf);
+        // The player stands still while the panel is open.
+        Vector3 standing = VPC.transform.position;
+        Input.SetAxis("Vertical", -1);
+        Frames(10);
+        Input.SetAxis("Vertical", 0);
+        Assert.Equal(standing, VPC.transform.position);
         Assert.True(IC.GetComponent<CoFInventoryVUI>().OBJs[0].activeSelf);
         PressButton("Inventory");
         Assert.False(tableView.activeSelf);

@@ -46,6 +46,9 @@ public class WorldTests : GameTest
         File.WriteAllText(World.savesPath + "Chunks/(0, 0, 0)", "{}");
         Edit(Find<TMP_InputField>("Seed"), "7");
         Assert.False(Directory.Exists(World.savesPath + "Chunks"));
+        // A second new seed finds no Saves folder to delete.
+        Edit(Find<TMP_InputField>("Seed"), "8");
+        Edit(Find<TMP_InputField>("Seed"), "7");
         Engine.Unload();
         COFPlayerData PD = new COFPlayerData();
         JsonUtility.FromJsonOverwrite(File.ReadAllText(World.savesPath + "PlayerData.txt"), PD);
@@ -83,6 +86,16 @@ public class WorldTests : GameTest
             && !W.chunkByPos.ContainsKey(new Vector3(-20, 0, 0)));
         // Pooled, or already taken from the pool for another position.
         Assert.True(W.chunkPool.Contains(far) || W.chunkByPos.Values.Contains(far));
+
+        // Water noise 0 (at x = z = 0) halfway from min to max gives 2 of 4 water blocks under the height.
+        GrassLands grass = (GrassLands)BlockGen.biomeByName["GrassLands"];
+        grass.waterDepth = 4;
+        grass.waterNoiseMin = -2;
+        grass.waterNoiseMax = 2;
+        FastNoiseLite gen = new FastNoiseLite(W.seed);
+        var structures = new System.Collections.Generic.List<IDPosition>();
+        foreach (int y in new[] { 9, 8 })
+            Assert.Equal(W.blockIDByName["Water"], grass.GetBlockID(new Vector3(0, y, 0), gen, BlockGen.CreateNoiseByName(new Vector3(0, y, 0), gen), 10, ref structures));
         Assert.Empty(Engine.exceptions);
     }
 

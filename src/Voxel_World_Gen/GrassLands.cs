@@ -232,7 +232,7 @@ namespace Voxel_World_Gen {
 					else if(y >= height) {
 						blockID = 0;
 					}
-					else if(y > height - adjustedWaterDepth+ 1) {
+					else if(y > height - adjustedWaterDepth- 1) {
 						blockID = World.current.blockIDByName["Water"];
 					}
 					// if under the water it can be either a granite or sand

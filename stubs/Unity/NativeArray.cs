@@ -64,6 +64,11 @@ namespace Unity.Collections
         }
 
         /// <summary>
+        /// False for a default or disposed instance.
+        /// </summary>
+        public bool IsCreated => array != null;
+
+        /// <summary>
         /// The backing array itself (no copy), for other stand-in types in this assembly.
         /// </summary>
         internal T[] Buffer => array;
