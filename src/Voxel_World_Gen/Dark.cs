@@ -1,4 +1,3 @@
-using FastNoise;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -212,14 +212,3 @@ public class FastNoiseLite
         0f, -1f, -1f
     };
 }
-
-namespace FastNoise
-{
-    /// <summary>
-    /// Empty type so that the namespace exists and <c>using FastNoise;</c> in the game scripts
-    /// compiles.
-    /// </summary>
-    internal static class NamespaceMarker
-    {
-    }
-}
