@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Unity.Collections;
 using Unity.Jobs;
-using System.Threading;
 using System.Linq;
 
 public static class ChunkInfo
@@ -39,7 +38,7 @@ public static class ChunkInfo
     /// True only for coordinates inside [0, size) on every axis; anything else belongs to a
     /// neighbouring chunk.
     /// </summary>
-    public static bool posLocal(Vector3 C) => (C.x >= 0 && C.y >= 0 && C.z >= 0 && C.x < size && C.y < size && C.z < size) ? true : false;
+    public static bool posLocal(Vector3 C) => C.x >= 0 && C.y >= 0 && C.z >= 0 && C.x < size && C.y < size && C.z < size;
 
     #region Atlas
     public static int atlasSizeInBlocks = 16;
@@ -231,9 +230,7 @@ public struct InitializeChunkJob : IJob
             ChunkData data = new ChunkData();
             JsonUtility.FromJsonOverwrite(World.current.FE.Read(World.savesPath + "Chunks/", Vector3Int.FloorToInt(P).ToString()), data);
 
-            int[] _blocks = new int[ChunkInfo.ChunkSize];
-
-            for (int i = 0; i < _blocks.Length; i++)
+            for (int i = 0; i < blocks.Length; i++)
                 blocks[i] = World.current.blockIDByName[data.blockNames[i]];
 
             for(int i = 0; i < data.TIDs.Count; i++)
@@ -245,8 +242,6 @@ public struct InitializeChunkJob : IJob
         }
         else
         {
-            int ID = Thread.CurrentThread.ManagedThreadId;
-
             FastNoiseLite noiseGen = new FastNoiseLite(World.current.seed);
 
             List<IDPosition> placements = new List<IDPosition>();

@@ -148,9 +148,9 @@ public class CraftingWindow : MonoBehaviour
         if(currentCoFCButton != null)
         {
             // Text that does not parse, including an empty field, still crafts once.
-            if(int.TryParse(quanToCraft.text.ToString(), out var ints))
+            if(int.TryParse(quanToCraft.text, out int amount))
             {
-                for (int i = 0; i < int.Parse(quanToCraft.text.ToString()); i++)
+                for (int i = 0; i < amount; i++)
                 {
                     currentCoFCButton.Clicked();
                 }

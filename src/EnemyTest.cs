@@ -101,7 +101,6 @@ public class EnemyTest : MonoBehaviour
 
     private void Update()
     {
-        float distance = (destination - transform.position).magnitude;
     }
 
     private void FixedUpdate()

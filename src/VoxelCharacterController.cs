@@ -88,8 +88,6 @@ public class VoxelCharacterController : MonoBehaviour
                 UpdateBlockTouching(blockTouching);
 
             lastBlockTouching = blockTouching;
-
-            blockTouching = null;
         }
 
         if (UpdateBlockInside != null && head != null)

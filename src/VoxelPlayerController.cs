@@ -466,8 +466,6 @@ public class VoxelPlayerController : MonoBehaviour
                 }
                 else
                 {
-                    placeBlock = new Block();
-                    highlightBlock = new Block();
                     placeBlockOBJ.SetActive(false);
                     highlightBlockOBJ.SetActive(false);
                     placeBlock = nullBlock;
@@ -477,8 +475,6 @@ public class VoxelPlayerController : MonoBehaviour
             }
             else
             {
-                placeBlock = new Block();
-                highlightBlock = new Block();
                 placeBlockOBJ.SetActive(false);
                 highlightBlockOBJ.SetActive(false);
                 placeBlock = nullBlock;
@@ -523,7 +519,7 @@ public class VoxelPlayerController : MonoBehaviour
             return;
         }
 
-        ItemSlot SI = inventory.HotbarSelectedSlot; ;
+        ItemSlot SI = inventory.HotbarSelectedSlot;
         Item I = SI.item;
         World.current.GetChunk(placeChunk, out tempOne);
         if (I != null && World.current.blockByName.ContainsKey(I.name))
@@ -579,7 +575,6 @@ public class VoxelPlayerController : MonoBehaviour
             toDestroy /= tool.speedMult;
         }
         Color blockOriginal = highlightMat.color;
-        passed = 0;
         while(passed < toDestroy)
         {
             // Releasing the mouse, losing the highlight, or changing target aborts the break
@@ -735,7 +730,6 @@ public class VoxelPlayerController : MonoBehaviour
     }
     public void DisplayBlock()
     {
-        World.current.GetChunk(highlightChunk, out Chunk _);
         // The highlight object sits at the cell centre, so 0.5 is subtracted to get the block's
         // integer corner.
         Vector3 blockPos = highlightBlockOBJ.transform.position - new Vector3(.5f, .5f, .5f);

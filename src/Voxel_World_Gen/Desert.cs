@@ -25,7 +25,6 @@ namespace Voxel_World_Gen {
 
 		// crates the UI for this biome
 		public void CreateUI() {
-			var editor = EditorController.current;
 			// top block
 			TMP_InputField TBD = CreateUIHelper.StringInputField("Top Block", topBlock);
 			TBD.transform.GetComponent<UIEvent>().editHappend += (Transform t) => {

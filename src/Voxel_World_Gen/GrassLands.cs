@@ -56,7 +56,6 @@ namespace Voxel_World_Gen {
 
 		// crates the UI for this Biome
 		public void CreateUI() {
-			var editor = EditorController.current;
 			// organic block
 			TMP_InputField OB = CreateUIHelper.StringInputField("Organic Block", organicBlock);
 			OB.transform.GetComponent<UIEvent>().editHappend += (Transform t) => {

@@ -43,8 +43,6 @@ namespace Voxel_World_Gen
         {
 
 
-            // E is not used further in this method.
-            var E = EditorController.current;
             TMP_InputField BlockInput = CreateUIHelper.StringInputField("Wet Block", wetBlock);
             BlockInput.transform.GetComponent<UIEvent>().editHappend += (Transform t) =>
             {

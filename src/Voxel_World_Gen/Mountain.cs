@@ -27,8 +27,6 @@ namespace Voxel_World_Gen
         {
 
 
-            // E is not used further in this method.
-            var E = EditorController.current;
             TMP_InputField BlockInput = CreateUIHelper.StringInputField("Lower Block", dryBlock);
             BlockInput.transform.GetComponent<UIEvent>().editHappend += (Transform t) =>
             {
