@@ -16,7 +16,7 @@ public static class BlockGen
     /// <summary>
     /// Caches the 2D noise values per column (x,z) so every block in that column reuses them.
     /// </summary>
-    public static ConcurrentDictionary<Vector2, Dictionary<string, float>> noiseByNameByYPos = new ConcurrentDictionary<Vector2, Dictionary<string, float>>();
+    public static ConcurrentDictionary<Vector2, Dictionary<string, float>> noiseByNameByColumn = new ConcurrentDictionary<Vector2, Dictionary<string, float>>();
 
     public static IRegion[] regions;
     public static IBiome[] biomes;
@@ -34,20 +34,20 @@ public static class BlockGen
         // every noise directly.
         if ((int)P.y > HeigthByNoise(GetNoise(new Vector3(P.x, 0, P.z), noiseGen, "Height")) - World.minDepthForAboveBiomes)
         {
-            Vector2 temp = new Vector2(P.x, P.z);
-            if (!noiseByNameByYPos.TryGetValue(temp, out noiseByName))
+            Vector2 column = new Vector2(P.x, P.z);
+            if (!noiseByNameByColumn.TryGetValue(column, out noiseByName))
             {
                 noiseByName = new Dictionary<string, float>();
                 for (int i = 0; i < W.noises.Length; i++)
                 {
                     if (W.noises[i].TwoD)
                     {
-                        noiseByName.Add(W.noises[i].name, GetNoise(new Vector3(temp.x, 0, temp.y), noiseGen, W.noises[i].name));
+                        noiseByName.Add(W.noises[i].name, GetNoise(new Vector3(column.x, 0, column.y), noiseGen, W.noises[i].name));
                     }
                     
                 }
                 // A copy is stored because the local dictionary gets 3D entries added below.
-                noiseByNameByYPos.TryAdd(temp, noiseByName.ToDictionary(entry => entry.Key, entry => entry.Value));
+                noiseByNameByColumn.TryAdd(column, noiseByName.ToDictionary(entry => entry.Key, entry => entry.Value));
             }
             // The cached dictionary is copied again so adding 3D values never changes the shared
             // cache entry.
@@ -88,27 +88,27 @@ public static class BlockGen
     public static IBiome BiomeToUse
         (Vector3 pos, FastNoiseLite noiseGen, Dictionary<string, float> noiseByName, int height)
     {
-        IBiome temp = null;
+        IBiome biome = null;
         // Regions are checked from last to first and each non-null result overwrites the previous,
         // so the lowest index wins.
         for (int i = regions.Length - 1; i >= 0; i--)
         {
-            IBiome tempBiome = regions[i].GetBiome(pos, noiseGen, noiseByName, height);
+            IBiome regionBiome = regions[i].GetBiome(pos, noiseGen, noiseByName, height);
 
-            if (tempBiome != null)
+            if (regionBiome != null)
             {
-                temp = tempBiome;
+                biome = regionBiome;
             }
 
         }
 
         // With no region match, blocks below the surface fall back to "BaseUnder"; above it, null
         // is returned.
-        if (temp == null)
+        if (biome == null)
         {
             if((int)pos.y < height)
             {
-                temp = biomeByName["BaseUnder"];
+                biome = biomeByName["BaseUnder"];
             }
             else
             {
@@ -117,7 +117,7 @@ public static class BlockGen
          
         }
 
-        return temp;
+        return biome;
     }
 
     /// <summary>

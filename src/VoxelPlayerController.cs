@@ -182,14 +182,14 @@ public class VoxelPlayerController : MonoBehaviour
         World.current.chunksToPoolPerFrame *= 5;
 
         bool currentCheckActive = false;
-        Chunk tempOne = null;
+        Chunk chunk = null;
         // Loading finishes only once the player's own chunk has rendered and no chunk jobs or
         // needed chunks remain. currentCheckActive stays true once it is set.
         while (!currentCheckActive || World.current.chunkJobInfo.Count > 0 || World.current.chunksNeeded.Count > 0)
         {
 
             loadingScreen.transform.GetChild(0).GetComponent<TMP_Text>().text = "Chunks To Initialize: " + World.current.chunksNeeded.Count.ToString();
-            if (World.current.GetChunk(transform.position, out tempOne) && tempOne.rendered)
+            if (World.current.GetChunk(transform.position, out chunk) && chunk.rendered)
             {
                 currentCheckActive = true;
             }
@@ -441,7 +441,7 @@ public class VoxelPlayerController : MonoBehaviour
 
     public void BlockLookingAt()
     {
-        Chunk tempOne = null;
+        Chunk chunk = null;
         if (lookingUpdate)
         {
             // A hit also needs the cell in front of the target, because that cell is where a block
@@ -500,11 +500,11 @@ public class VoxelPlayerController : MonoBehaviour
             {
                 highlightMat.color = blockCanBreak;
             }
-            World.current.GetChunk(highlightChunk, out tempOne);
+            World.current.GetChunk(highlightChunk, out chunk);
             // Blocks are only edited in a rendered chunk.
-            if (Input.GetMouseButton(0) && tempOne.rendered)
+            if (Input.GetMouseButton(0) && chunk.rendered)
             {
-                StartCoroutine(Breaking(tempOne));
+                StartCoroutine(Breaking(chunk));
             }
         }
 
@@ -521,14 +521,14 @@ public class VoxelPlayerController : MonoBehaviour
 
         ItemSlot SI = inventory.HotbarSelectedSlot;
         Item I = SI.item;
-        World.current.GetChunk(placeChunk, out tempOne);
+        World.current.GetChunk(placeChunk, out chunk);
         if (I != null && World.current.blockByName.ContainsKey(I.name))
         {
 
             placeBlockOBJ.SetActive(true);
-            if (Input.GetMouseButtonDown(1) && tempOne.rendered)
+            if (Input.GetMouseButtonDown(1) && chunk.rendered)
             {
-                tempOne.PlaceBlock(placeIndex, World.current.blockIDByName[I.name]);
+                chunk.PlaceBlock(placeIndex, World.current.blockIDByName[I.name]);
 
                 // Blocks flagged isTID get a data object found by name, "Voxel_World_Gen." + item
                 // name + "Data". Renaming a block item without a matching data type breaks this

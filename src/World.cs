@@ -99,8 +99,8 @@ public class World : MonoBehaviour
         // The tables are static and may hold an earlier scene's world.
         BlockGen.W = this;
         BlockGen.heightNoiseGen = new FastNoiseLite(seed);
-        BlockGen.noiseByNameByYPos.Clear();
-        UnderGround.biomeIDByYPos.Clear();
+        BlockGen.noiseByNameByColumn.Clear();
+        UnderGround.biomeIDByColumn.Clear();
         BlockGen.noiseInfoByName.Clear();
         foreach (NoiseInfo noise in noises)
             BlockGen.noiseInfoByName.TryAdd(noise.name, noise);

@@ -50,19 +50,19 @@ public class Chunk
     /// </summary>
     public void ReRender()
     {
-        IDPosition temp;
+        IDPosition placement;
         Vector3 pos = transform.position;
         List<int> changedIndex = new List<int>();
         // The count is read from the chunk registered at this position, which should be this same
         // chunk.
         for (int i = World.current.chunkByPos[pos].blocksWhileRendering.Count; i > 0; i--)
         {
-            if (blocksWhileRendering.TryTake(out temp))
+            if (blocksWhileRendering.TryTake(out placement))
             {
-                if (blockIDs[ChunkInfo.indexByLocalPos(temp.position - pos)] == 0)
+                if (blockIDs[ChunkInfo.indexByLocalPos(placement.position - pos)] == 0)
                 {
-                    blockIDs[ChunkInfo.indexByLocalPos(temp.position - pos)] = temp.ID;
-                    changedIndex.Add(ChunkInfo.indexByLocalPos(temp.position - pos));
+                    blockIDs[ChunkInfo.indexByLocalPos(placement.position - pos)] = placement.ID;
+                    changedIndex.Add(ChunkInfo.indexByLocalPos(placement.position - pos));
                 }                
             }
         }

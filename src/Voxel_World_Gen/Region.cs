@@ -64,7 +64,7 @@ namespace Voxel_World_Gen
     [Serializable]
     public class UnderGround : IRegion
     {
-        public static ConcurrentDictionary<Vector2, string> biomeIDByYPos = new ConcurrentDictionary<Vector2, string>();
+        public static ConcurrentDictionary<Vector2, string> biomeIDByColumn = new ConcurrentDictionary<Vector2, string>();
         public string[] requiredBiomes;
         public Dictionary<string, IBiome> biomeByName = new Dictionary<string, IBiome>();
         public void Start(IBiome[] biomes)
