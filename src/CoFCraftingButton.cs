@@ -60,8 +60,7 @@ public class CoFCraftingButton : MonoBehaviour
                 {
                     foreach (ItemNameAndQuantity item in product)
                     {
-                        // A product takes at most one matching stack; a slot matching several products can
-                        // be added more than once.
+                        // A product takes at most one matching stack.
                         if (itemSlot.GetComponent<ItemSlot>().item.name == IC.itemByName[item.name].item.name && itemSlot.GetComponent<ItemSlot>().quantity + item.quantity <= IC.itemByName[item.name].item.maxStack && !productSlots.Exists(slot => slot.item != null && slot.item.name == item.name))
                         {
                             productSlots.Add(itemSlot.GetComponent<ItemSlot>());

@@ -100,7 +100,6 @@ public class World : MonoBehaviour
         BlockGen.W = this;
         BlockGen.heightNoiseGen = new FastNoiseLite(seed);
         BlockGen.noiseByNameByColumn.Clear();
-        UnderGround.biomeIDByColumn.Clear();
         BlockGen.noiseInfoByName.Clear();
         foreach (NoiseInfo noise in noises)
             BlockGen.noiseInfoByName.TryAdd(noise.name, noise);
